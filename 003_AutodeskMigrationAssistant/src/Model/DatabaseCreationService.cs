@@ -136,7 +136,7 @@ namespace Autodesk.MigrationAssistant.Model
             Dictionary<string, AceTableType> customTblList;
             try
             {
-                CatalogStoreFactory.Instance.DbMode = DbStoreMode.Local;
+                CatalogStoreFactory.Instance.DbMode = DbStoreMode.ACCESS;
                 accessCatStore = CatalogStoreFactory.Instance.CreateCatalogStore(sourceAccessDbName);
             }
             catch (Exception ex)
@@ -195,7 +195,7 @@ namespace Autodesk.MigrationAssistant.Model
                     return false;
                 }
 
-                ICatalogStore sqlCatalogStore = CatalogStoreFactory.Instance.CreateCatalogStore(DbStoreMode.Remote, sqlConString);
+                ICatalogStore sqlCatalogStore = CatalogStoreFactory.Instance.CreateCatalogStore(DbStoreMode.SQL, sqlConString);
                 if (sqlCatalogStore == null)
                 {
                     string msg = "Unable to connect to SQLServer database with conString : " + sqlConString;
@@ -222,8 +222,8 @@ namespace Autodesk.MigrationAssistant.Model
                 if (!sqlTblList.Contains(accTblName))
                 {
                     DataTable tblSchema = accessCatStore.getTableSchema(accTblName);
-                    AceTableType type = AceTableValidator.DetectTableType(tblSchema, AceDbType.ACT_DB);
-                    if (dbType == AceDbType.FOOTPRINT_DB)
+                    AceTableType type = AceTableValidator.DetectTableType(tblSchema, AceDbType.CATALOG);
+                    if (dbType == AceDbType.FOOTPRINT)
                     {
                         cutomTblInfoList.Add(accTblName, AceTableType.ACE_FOOTPRINT_COMP);
                     }

@@ -16,9 +16,9 @@ namespace Autodesk.MigrationAssistant.Model
         }
 
 
-        public override bool validate(object IStore, AceDbType type = AceDbType.ACT_DB, bool force = false)
+        public override bool validate(object IStore, AceDbType type = AceDbType.CATALOG, bool force = false)
         {
-            bool result = true;
+            bool result = validateFootprintStore(IStore as IFootprintStore);
 
             return result;
         }
@@ -30,7 +30,7 @@ namespace Autodesk.MigrationAssistant.Model
             foreach (string name in names)
             {
                 DataTable tblSchema = fpStore.getTableSchema(name);
-                AceTableType tableType = AceTableValidator.DetectTableType(tblSchema, AceDbType.FOOTPRINT_DB);
+                AceTableType tableType = AceTableValidator.DetectTableType(tblSchema, AceDbType.FOOTPRINT);
                 if (tableType == AceTableType.ACE_UNKNOWN_TABLE)
                 {
                     result = false;
@@ -56,7 +56,7 @@ namespace Autodesk.MigrationAssistant.Model
         protected void initValidators()
         {
 
-            IFootprintStore dbStore = CatalogStoreFactory.Instance.CreateFootprintStore(DbStoreMode.Local, this.TemplatePath);
+            IFootprintStore dbStore = CatalogStoreFactory.Instance.CreateFootprintStore(DbStoreMode.ACCESS, this.TemplatePath);
             if (!dbStore.DbStore.connect())
             {
                 return;
@@ -66,7 +66,7 @@ namespace Autodesk.MigrationAssistant.Model
             foreach (var tblName in tblNames)
             {
                 DataTable tblSchema = dbStore.getTableSchema(tblName);
-                AceTableType tableType = AceTableValidator.DetectTableType(tblSchema, AceDbType.FOOTPRINT_DB);
+                AceTableType tableType = AceTableValidator.DetectTableType(tblSchema, AceDbType.FOOTPRINT);
                 if (tableType == AceTableType.ACE_UNKNOWN_TABLE)
                 {
                     continue;

@@ -375,7 +375,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (IsMigrateCatDbEnabled)
             {
               
-              bool isMdbValid = catValidator.IsValidAccessDb(mCatalogSourceMdbName, tableList, AceDbType.CatalogDb);
+              bool isMdbValid = catValidator.IsValidAccessDb(mCatalogSourceMdbName, tableList, AceDbType.CATALOG);
               if (!isMdbValid)
               {
                   IsValidationError = true;
@@ -390,7 +390,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (IsMigrateFpDbEnabled)
             {
                 
-                bool isMdbValid = catValidator.IsValidAccessDb(FootprintSourceMdbName, tableList, AceDbType.FootprintDb);
+                bool isMdbValid = catValidator.IsValidAccessDb(FootprintSourceMdbName, tableList, AceDbType.FOOTPRINT);
                 if (!isMdbValid)
                 {
                     IsValidationError = true;

@@ -415,7 +415,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (IsCatMigrateEnabled)
             {
                 if (!mValidationService.IsValidAccessDb(CatalogSourceMdbName,
-                    errorLog, AceDbType.Catalog))
+                    errorLog, AceDbType.CATALOG))
                 {
                     // The catalog source failure does not clear ValidationLogPath, unlike the
                     // other three branches.
@@ -425,7 +425,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                     return false;
                 }
                 if (!mValidationService.IsValidSqlDb(ConnectionContext, 
-                    CatalogTargetDbName, errorLog, AceDbType.Catalog))
+                    CatalogTargetDbName, errorLog, AceDbType.CATALOG))
                 {
                     IsValidationError = true;
                     IsCatTargetDbInvalid = true;
@@ -437,7 +437,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (IsFpMigrateEnabled)
             {
                 if (!mValidationService.IsValidAccessDb(FootprintSourceMdbName,
-                    errorLog, AceDbType.Footprint))
+                    errorLog, AceDbType.FOOTPRINT))
                 {
                     IsValidationError = true;
                     IsFpSourceDbInvalid = true;
@@ -446,7 +446,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                     return false;
                 }
                 if (!mValidationService.IsValidSqlDb(ConnectionContext, FootprintTargetDbName,
-                    errorLog, AceDbType.Footprint))
+                    errorLog, AceDbType.FOOTPRINT))
                 {
                     IsValidationError = true;
                     IsFpTargetDbInvalid = true;

@@ -98,7 +98,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
         {
             mDbCreation.ConnectionContext = ConnectionContext;
             // Catalog and footprint are created one after the other, never at the same time. A
-            // failure only marks that database NotCreated and does not stop the next one.
+            // failure only marks that database Failed and does not stop the next one.
             if (CreateCatalogDatabase.IsCreateEnabled)
             {
                 CreateCatalogDatabase.CreationStatus = CreateStatus.Creating;
@@ -109,7 +109,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                     CreateCatalogDatabase.TargetDbName);
 
                 CreateCatalogDatabase.CreationStatus = (isSuccess) ?
-                    CreateStatus.Created : CreateStatus.NotCreated;
+                    CreateStatus.Created : CreateStatus.Failed;
             }
 
             if (CreateFootprintDatabase.IsCreateEnabled)
@@ -121,7 +121,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                     CreateFootprintDatabase.TargetDbName);
 
                 CreateFootprintDatabase.CreationStatus = (isSuccess) ?
-                    CreateStatus.Created : CreateStatus.NotCreated;
+                    CreateStatus.Created : CreateStatus.Failed;
             }
         }
 
@@ -160,10 +160,10 @@ namespace Autodesk.MigrationAssistant.ViewModel
                 bool isCreationSuccess = await mDbCreation.CreateCustomTablesAsync(
                     MigrateCatalogDatabase.SourceMdb,
                         MigrateCatalogDatabase.TargetDbName,
-                            AceDbType.Catalog);
+                            AceDbType.CATALOG);
 
                 // If the custom tables cannot be created, the data migration is skipped and the
-                // database ends as NotMigrated.
+                // database ends as Failed.
                 if (isCreationSuccess)
                 {
                     isMigrated = await mDbMigration.MigrationFromAccessToSqlAsync(
@@ -171,7 +171,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                         MigrateCatalogDatabase.TargetDbName);
                 }
                 MigrateCatalogDatabase.MigrationStatus =
-                    (isMigrated ? MigrateStatus.Migrated : MigrateStatus.NotMigrated);
+                    (isMigrated ? MigrateStatus.Migrated : MigrateStatus.Failed);
             }
 
             // The footprint is migrated only after the catalog has finished, which keeps the
@@ -185,7 +185,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                 bool isCreationSuccess = await mDbCreation.CreateCustomTablesAsync(
                     MigrateFootprintDatabase.SourceMdb,
                         MigrateFootprintDatabase.TargetDbName,
-                            AceDbType.Footprint);
+                            AceDbType.FOOTPRINT);
 
                 if (isCreationSuccess)
                 {
@@ -194,7 +194,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                         MigrateFootprintDatabase.TargetDbName);
                 }
                 MigrateFootprintDatabase.MigrationStatus =
-                    (isMigrated ? MigrateStatus.Migrated : MigrateStatus.NotMigrated);
+                    (isMigrated ? MigrateStatus.Migrated : MigrateStatus.Failed);
             }
 
             // Now toggle Start Overbutton, so that user can use this work flow for
@@ -222,6 +222,14 @@ namespace Autodesk.MigrationAssistant.ViewModel
         public override PageType GetPageType
         {
             get { return PAGE_TYPE; }
+        }
+
+        /// <summary>
+        /// The result page has no help page; Help() opens nothing for it.
+        /// </summary>
+        public override string GetHelpMurlSuffix
+        {
+            get { return string.Empty; }
         }
 
         /// <summary>

@@ -230,7 +230,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                     builder.UserID = UserID;
                     // The password is turned into an ordinary string here and becomes part of the
                     // returned text.
-                    builder.Password = Util.SecureStringToString(AuthPassword);
+                    builder.Password = View.PasswordHelper.SecureStringToString(AuthPassword);
                 }
 
                 return builder.ConnectionString;
