@@ -176,6 +176,20 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public async Task MigrationThatCannotReadItsSourceFailsAndEndsItsProgress()
+        {
+            DataMigrationService migration = new DataMigrationService
+            {
+                ConnectionContext = "Data Source=" + ClosedServer + ";User ID=reader;Password=x;Connect Timeout=5",
+            };
+            List<int> progress = new List<int>();
+            migration.ProgressChanged += (sender, e) => progress.Add(e.Value);
+
+            Assert.False(await migration.MigrationFromAccessToSqlAsync(TempFile("catalog.mdb"), "Catalog1"));
+            Assert.Equal(new[] { 0, 100 }, progress);
+        }
+
+        [Fact]
         public async Task ResultPageShowsAFailedCreationAndEnablesCloseAndStartOver()
         {
             ResultPageViewModel page = new ResultPageViewModel

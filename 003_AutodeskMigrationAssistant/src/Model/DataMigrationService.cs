@@ -44,9 +44,7 @@ namespace Autodesk.MigrationAssistant.Model
                 ICatalogStore targetStore = CatalogStoreFactory.Instance.CreateCatalogStore(DbStoreMode.SQL, targetContext.ConnectionString);
                 if (sourceStore == null || targetStore == null)
                 {
-                    ReportLogger.Current.LogError("Unable to connect to the MSAccess database or the SQLServer database");
-                    ReportLogger.Current.LogInfo("Migration failed");
-                    return false;
+                    throw new InvalidOperationException("Unable to connect to the MSAccess database or the SQLServer database");
                 }
 
                 HashSet<string> targetTables = new HashSet<string>(targetStore.getCategoryNames(), StringComparer.OrdinalIgnoreCase);
