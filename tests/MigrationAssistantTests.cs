@@ -210,6 +210,7 @@ namespace BackEnd.Tests
             Assert.Equal(MigrateStatus.NotMigrated, page.MigrateCatalogDatabase.MigrationStatus);
             Assert.True(page.NavigationPanelSetting.IsCloseEnabled);
             Assert.True(page.NavigationPanelSetting.IsStartOverEnabled);
+            Assert.False(page.InProgress);
 
             ResultPageViewModel afterMigratePage = new ResultPageViewModel
             {

@@ -1,8 +1,10 @@
 namespace Autodesk.MigrationAssistant.Model
 {
+    using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;
     using System.IO;
+    using System.Linq;
     using Autodesk.Electrical.Database;
 
     /// <summary>
@@ -143,16 +145,21 @@ namespace Autodesk.MigrationAssistant.Model
                 }
                 else
                 {
-                    // Validation details go only to ReportLogger; errList receives nothing.
+                    // Validation details go to ReportLogger and, when given, to errList.
                     LogValidationErrMessages(validator.ValidationCodex);
+                    if (errList != null)
+                    {
+                        errList.AddRange(validator.ValidationCodex.SelectMany(log => log.Messages.Select(msg => "Table [" + log.TableName + "] " + msg)));
+                    }
                 }
 
                 ReportLogger.Current.LogInfo("Validation completed");
                 return allIsWell;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any exception gives false, with no log entry and no "Validation completed" line.
+                // Any exception is logged and gives false, with no "Validation completed" line.
+                ReportLogger.Current.LogError(ex.Message);
                 return false;
             }
         }
@@ -178,8 +185,9 @@ namespace Autodesk.MigrationAssistant.Model
                 // The template path is passed as a relative path without an existence check.
                 return validator.validate(mdbStore as object, AceDbType.CATALOG, true);
             }
-            catch
+            catch (Exception ex)
             {
+                ReportLogger.Current.LogError(ex.Message);
                 return false;
             }
         }
@@ -214,8 +222,9 @@ namespace Autodesk.MigrationAssistant.Model
                 // validator.
                 return validator.validate(mdbStore as object, AceDbType.FOOTPRINT, true);
             }
-            catch
+            catch (Exception ex)
             {
+                ReportLogger.Current.LogError(ex.Message);
                 return false;
             }
         }
@@ -240,8 +249,9 @@ namespace Autodesk.MigrationAssistant.Model
                 validator = CatalogStoreFactory.Instance.CreateAceDatabaseValidator(FootprintTemplateDbPath);
                 return validator.validate(mdbStore as object, AceDbType.FOOTPRINT, true);
             }
-            catch
+            catch (Exception ex)
             {
+                ReportLogger.Current.LogError(ex.Message);
                 return false;
             }
         }

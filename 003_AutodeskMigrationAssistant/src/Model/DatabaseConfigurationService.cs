@@ -155,8 +155,10 @@ namespace Autodesk.MigrationAssistant.Model
         {
             try
             {
-                RegistryKey regBase = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64);
-                this.ReadingRegisteredServer(regBase, instList);
+                using (RegistryKey regBase = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64))
+                {
+                    this.ReadingRegisteredServer(regBase, instList);
+                }
             }
             catch (Exception)
             {
@@ -165,13 +167,16 @@ namespace Autodesk.MigrationAssistant.Model
 
         private void ReadingRegisteredServer(RegistryKey baseKey, List<string> instList)
         {
-            RegistryKey regKey = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server\\Instance Names\\SQL");
-            if (regKey == null)
+            string[] valueNames;
+            using (RegistryKey regKey = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server\\Instance Names\\SQL"))
             {
-                return;
-            }
+                if (regKey == null)
+                {
+                    return;
+                }
 
-            string[] valueNames = regKey.GetValueNames();
+                valueNames = regKey.GetValueNames();
+            }
             if (valueNames.Length == 0)
             {
                 return;
@@ -198,8 +203,10 @@ namespace Autodesk.MigrationAssistant.Model
         {
             try
             {
-                RegistryKey regBase = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32);
-                this.ReadingRegisteredServer(regBase, instList);
+                using (RegistryKey regBase = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32))
+                {
+                    this.ReadingRegisteredServer(regBase, instList);
+                }
             }
             catch (Exception)
             {

@@ -198,7 +198,9 @@ namespace Autodesk.MigrationAssistant.Model
                 ICatalogStore sqlCatalogStore = CatalogStoreFactory.Instance.CreateCatalogStore(DbStoreMode.SQL, sqlConString);
                 if (sqlCatalogStore == null)
                 {
-                    string msg = "Unable to connect to SQLServer database with conString : " + sqlConString;
+                    SqlConnectionStringBuilder loggedCon = new SqlConnectionStringBuilder(sqlConString);
+                    loggedCon.Remove("Password");
+                    string msg = "Unable to connect to SQLServer database with conString : " + loggedCon.ConnectionString;
                     ReportLogger.Current.LogError(msg);
                     return false;
                 }

@@ -355,11 +355,11 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (mDbConfigService == null)
                 return;
             List<string> dbNames = null;
-            // If the service leaves dbNames null, the view is built over a null source. This
-            // property raises no change notification, so bindings see the new view only when they
-            // read it again.
+            // If the service leaves dbNames null, the view is built over a null source. The change
+            // notification makes bindings read the new view.
             mDbConfigService.GetDatabaseNames(ConnectionContext, out dbNames);
             mDbNameSourceView = CollectionViewSource.GetDefaultView(dbNames);
+            OnPropertyChanged("DbNameSourceView");
         }
 
         /// <summary>

@@ -92,6 +92,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             // other database
             NavigationPanelSetting.IsStartOverEnabled = true;
             NavigationPanelSetting.IsCloseEnabled = true;
+            InProgress = false;
         }
 
         protected async Task CreateDatabase()
