@@ -34,12 +34,12 @@ namespace Autodesk.Electrical.XamlDialogs
         public SigUpdOtherDwgDialog(int srcSigs, int destSigs, int dwgCount)
         {
             InitializeComponent();
-            // The view model raises no change notification, so the bindings show whatever counts
-            // it holds when they are read.
-            DataContext = ViewModel;
+            // The view model raises no change notification, so the counts are set before the
+            // bindings read them through DataContext.
             ViewModel.SourceSignalCount = srcSigs;
             ViewModel.DestinationSignalCount = destSigs;
             ViewModel.DrawingProcessCount = dwgCount;
+            DataContext = ViewModel;
         }
 
         public void SetParentWindow(System.IntPtr parent)

@@ -20,11 +20,11 @@ namespace Autodesk.Electrical.XamlDialogs
         public SigUpdSameDwgDialog(int srcSigs, int destSigs)
         {
             InitializeComponent();
-            // The view model has no change notification, so the displayed counts are whatever it
-            // holds when the bindings read them.
-            DataContext = ViewModel;
+            // The view model has no change notification, so the counts are set before the
+            // bindings read them through DataContext.
             ViewModel.SourceSignalCount = srcSigs;
             ViewModel.DestinationSignalCount = destSigs;
+            DataContext = ViewModel;
         }
 
         public void SetParentWindow(System.IntPtr parent)
