@@ -79,6 +79,9 @@ namespace BackEnd.Tests
             Assert.Equal(new[] { null, StringResource.InvalidSystemPathError, StringResource.InvalidSystemPathError }, Errors(longPath));
             Assert.Null(longPath.GetNewProjectFullPath());
             Assert.False(longPath.IsValidData);
+
+            string root = Path.GetPathRoot(mFolder);
+            Assert.Equal(new string[] { null, null, null }, Errors(Model(mSource, "x.wdp", root)));
         }
     }
 }

@@ -128,6 +128,7 @@ namespace Autodesk.Electrical.Project
             string targetUnionFileName = GetNewProjectFullPath();
             if (targetUnionFileName == null)
             {
+                rbTarget.Dispose();
                 return false;
             }
 
@@ -138,7 +139,9 @@ namespace Autodesk.Electrical.Project
             rbTarget.Add(new TypedValue((int)Autodesk.AutoCAD.Runtime.LispDataType.Text, targetUnionFileName));
 
             ResultBuffer rb = Autodesk.AutoCAD.ApplicationServices.Core.Application.Invoke(rbTarget);
+            rbTarget.Dispose();
             TypedValue[] tvList = rb.AsArray();
+            rb.Dispose();
             if (tvList == null ||
                 tvList.Length == 0 ||
                 tvList[0].Value.ToString() == "0")
@@ -175,8 +178,8 @@ namespace Autodesk.Electrical.Project
                 string newPath = Path.Combine(projectPath, "test");
 
                 // The directory part is limited to MAX_DIR characters, so a 248-character folder
-                // is rejected.
-                if (Path.GetDirectoryName(projectDir).Length > MAX_DIR)
+                // is rejected. A drive root has no directory part and counts as itself.
+                if ((Path.GetDirectoryName(projectDir) ?? projectDir).Length > MAX_DIR)
                 {
                     return false;
                 }

@@ -17,8 +17,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public object Value { get; private set; }
     }
 
-    /// <summary>An ordered list of typed values, as LISP hands arguments and results.</summary>
-    public class ResultBuffer
+    /// <summary>
+    /// An ordered list of typed values, as LISP hands arguments and results. The host's buffer
+    /// holds native memory; this one holds managed values, which Dispose clears.
+    /// </summary>
+    public class ResultBuffer : System.IDisposable
     {
         private readonly List<TypedValue> mValues = new List<TypedValue>();
 
@@ -30,6 +33,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public TypedValue[] AsArray()
         {
             return mValues.ToArray();
+        }
+
+        public void Dispose()
+        {
+            mValues.Clear();
         }
     }
 
