@@ -149,7 +149,10 @@ namespace Autodesk.MigrationAssistant.Model
                     LogValidationErrMessages(validator.ValidationCodex);
                     if (errList != null)
                     {
-                        errList.AddRange(validator.ValidationCodex.SelectMany(log => log.Messages.Select(msg => "Table [" + log.TableName + "] " + msg)));
+                        foreach (var validTbl in validator.ValidationCodex)
+                        {
+                            errList.AddRange(validTbl.Messages.Select(msg => "Table [" + validTbl.TableName + "] " + msg));
+                        }
                     }
                 }
 
