@@ -172,10 +172,10 @@ namespace Autodesk.Electrical.XamlDialogs
                 switch (dialog.UserChoice)
                 {
                     case SigUpdOtherDwgDialog.DialogResponseCode.kUpdate:
-                        res.Add(new TypedValue((int)LispDataType.Int32, 1));
+                        res.Add(new TypedValue((int)LispDataType.Int32, (int)SigUpdOtherDwgDialog.DialogResponseCode.kUpdate));
                         break;
                     case SigUpdOtherDwgDialog.DialogResponseCode.kTask:
-                        res.Add(new TypedValue((int)LispDataType.Int32, 2));
+                        res.Add(new TypedValue((int)LispDataType.Int32, (int)SigUpdOtherDwgDialog.DialogResponseCode.kTask));
                         break;
                     default:
                         // Any other choice still returns nil, keeping the LISP result nil or an

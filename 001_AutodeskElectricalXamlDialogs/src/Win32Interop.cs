@@ -11,7 +11,7 @@ namespace Autodesk.Electrical.XamlDialogs
         /// <summary>
         /// Negative index, -16, selects the style word in GetWindowLong and SetWindowLong.
         /// </summary>
-        public const int GWL_STYLE = (0 - 16); //Retrieves the window styles. (Defined in Winuser.h)
+        public const int GWL_STYLE = -16; //Retrieves the window styles. (Defined in Winuser.h)
 
         /// <summary>
         /// Clearing this bit from the style word removes the maximize button.
