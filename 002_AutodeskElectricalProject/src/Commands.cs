@@ -95,10 +95,9 @@ namespace Autodesk.Electrical.Project
                 if (docs != null)
                 {
                     Document activeDoc = Application.DocumentManager.MdiActiveDocument;
-                    System.Collections.IEnumerator each = docs;
-                    while (each.MoveNext())
+                    while (docs.MoveNext())
                     {
-                        Document doc = each.Current as Document;
+                        Document doc = docs.Current as Document;
                         if (null == doc || IsReadOnly(doc))
                         {
                             continue;

@@ -205,7 +205,7 @@ namespace Autodesk.Electrical.Project
                     {
                         string File_Name = Path.GetFileNameWithoutExtension(filePath);
                         //update the target file name control field
-                        ViewModel.NewProjectName = File_Name + StringResource.CopySuffix + CopyProjectViewModel.PROJECT_EXT; ;
+                        ViewModel.NewProjectName = File_Name + StringResource.CopySuffix + CopyProjectViewModel.PROJECT_EXT;
                     }
                     catch (Exception)
                     {
@@ -223,13 +223,13 @@ namespace Autodesk.Electrical.Project
                     {
                         string existingFile_Name = Path.GetFileNameWithoutExtension(filePath);
                         string newFile_Name = Path.GetFileNameWithoutExtension(ViewModel.NewProjectName);
-                        string godparentDir = Path.GetDirectoryName(filePath);
+                        string existingProjectDir = Path.GetDirectoryName(filePath);
                         // The location is the source folder's parent plus the new name without
                         // extension. For example, "C:\P\demo\demo.wdp" with "demo-copy.wdp" gives
                         // "C:\P\demo-copy". Every name change overwrites the location. When the
                         // source folder is a root, the parent is null and Path.Combine throws, so
                         // the location is left unchanged.
-                        string parentDir = Directory.GetParent(godparentDir)?.ToString();
+                        string parentDir = Directory.GetParent(existingProjectDir)?.ToString();
                         string completePath = Path.Combine(parentDir, newFile_Name);
 
                         // In case the project name and folder entered by the user is the same as the current project name, 

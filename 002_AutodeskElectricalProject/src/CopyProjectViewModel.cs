@@ -125,8 +125,8 @@ namespace Autodesk.Electrical.Project
         {
             ResultBuffer rbTarget = new ResultBuffer();
 
-            string targetUnionFileName = GetNewProjectFullPath();
-            if (targetUnionFileName == null)
+            string targetFullPath = GetNewProjectFullPath();
+            if (targetFullPath == null)
             {
                 rbTarget.Dispose();
                 return false;
@@ -136,7 +136,7 @@ namespace Autodesk.Electrical.Project
             rbTarget.Add(new TypedValue((int)Autodesk.AutoCAD.Runtime.LispDataType.Text, "ace_isProjectSameNameAsExisting"));
             // Asks LISP whether the target name clashes. An empty result or a first value of "0"
             // means no clash; any other first value counts as a clash.
-            rbTarget.Add(new TypedValue((int)Autodesk.AutoCAD.Runtime.LispDataType.Text, targetUnionFileName));
+            rbTarget.Add(new TypedValue((int)Autodesk.AutoCAD.Runtime.LispDataType.Text, targetFullPath));
 
             ResultBuffer rb = Autodesk.AutoCAD.ApplicationServices.Core.Application.Invoke(rbTarget);
             rbTarget.Dispose();
