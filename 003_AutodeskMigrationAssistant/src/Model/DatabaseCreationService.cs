@@ -24,7 +24,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         //used in custum table creation
         private static readonly string DEFAULT_TBL = "{default_table}";
-        private static readonly string DEFAUT_COL = "{default_column}";
+        private static readonly string DEFAULT_COL = "{default_column}";
         private static readonly string COLUMN_LIST = "{column_list}";
         private static readonly string CONSTRAINT_LIST = "{constraint_list}";         
 
@@ -66,8 +66,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public async Task<bool> CreateCatalogDatabaseAsync(String catDbName)
         {
-            bool result = await Task.Run(() => this.CreateCatalogDatabase(catDbName));
-            return result;
+            return await Task.Run(() => this.CreateCatalogDatabase(catDbName));
         }
 
         public bool CreateFootprintDatabase(string footprintDbName)
@@ -88,8 +87,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public async Task<bool> CreateFootprintDatabaseAsync(string footprintDbName)
         {
-            bool result = await Task.Run(() => this.CreateFootprintDatabase(footprintDbName));
-            return result;
+            return await Task.Run(() => this.CreateFootprintDatabase(footprintDbName));
         }
 
         
@@ -118,8 +116,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public async Task<bool> CreateCustomTablesAsync(string sourceAccessDbName, string destSqlDbName, AceDbType dbType)
         {
-            bool retVal = await Task.Run(() => this.CreateCustomTables(sourceAccessDbName, destSqlDbName, dbType));
-            return retVal;
+            return await Task.Run(() => this.CreateCustomTables(sourceAccessDbName, destSqlDbName, dbType));
 
         }
 
@@ -151,7 +148,7 @@ namespace Autodesk.MigrationAssistant.Model
                 return false;
             }
 
-            if (!GetValidCutomTableList(accessCatStore, sqlCon.ConnectionString, dbType, out customTblList))
+            if (!GetValidCustomTableList(accessCatStore, sqlCon.ConnectionString, dbType, out customTblList))
             {
                 ReportLogger.Current.LogError("Unable retrieve the list of custom tables");
                 return false;
@@ -161,7 +158,7 @@ namespace Autodesk.MigrationAssistant.Model
             foreach (KeyValuePair<string, AceTableType> item in customTblList)
             {
                 string customSQLScript;
-                if(!GenarateCustomSQLScript(item.Value, item.Key, accessCatStore.getTableSchema(item.Key), out customSQLScript))
+                if(!GenerateCustomSQLScript(item.Value, item.Key, accessCatStore.getTableSchema(item.Key), out customSQLScript))
                 {
                     ReportLogger.Current.LogError("Unable to find a table template for custom table: " + item.Key);
                     ReportLogger.Current.LogInfo("Aborted custom table creation: " + item.Key);
@@ -180,9 +177,9 @@ namespace Autodesk.MigrationAssistant.Model
             return retVal;
         }
 
-        private bool GetValidCutomTableList(ICatalogStore accessCatStore, string sqlConString, AceDbType dbType, out Dictionary<string, AceTableType> cutomTblInfoList)
+        private bool GetValidCustomTableList(ICatalogStore accessCatStore, string sqlConString, AceDbType dbType, out Dictionary<string, AceTableType> customTblInfoList)
         {
-            cutomTblInfoList = new Dictionary<string, AceTableType>();
+            customTblInfoList = new Dictionary<string, AceTableType>();
             List<string> accessTblList;
             List<string> sqlTblList;
 
@@ -227,11 +224,11 @@ namespace Autodesk.MigrationAssistant.Model
                     AceTableType type = AceTableValidator.DetectTableType(tblSchema, AceDbType.CATALOG);
                     if (dbType == AceDbType.FOOTPRINT)
                     {
-                        cutomTblInfoList.Add(accTblName, AceTableType.ACE_FOOTPRINT_COMP);
+                        customTblInfoList.Add(accTblName, AceTableType.ACE_FOOTPRINT_COMP);
                     }
                     else if (type == AceTableType.ACE_COMP_TABLE || type == AceTableType.ACE_REL_TABLE || type == AceTableType.ACE_SCHEME)
                     {
-                        cutomTblInfoList.Add(accTblName, type);
+                        customTblInfoList.Add(accTblName, type);
                     }
                     else
                     {
@@ -245,25 +242,25 @@ namespace Autodesk.MigrationAssistant.Model
         }
 
 
-        private bool GenarateCustomSQLScript(AceTableType tableType, string tableName, DataTable tblSchema, out string sqlTableScript)
+        private bool GenerateCustomSQLScript(AceTableType tableType, string tableName, DataTable tblSchema, out string sqlTableScript)
         {
 
             // scripts to copy one of (component/scheme /association) table into the database
             //first get the table creation scipt
 
             //find the script template for the table
-            string str1 = "--TABLE_START_" + tableType.ToString("g");
-            string str2 = "--TABLE_END_" + tableType.ToString("g");
+            string tableStartTag = "--TABLE_START_" + tableType.ToString("g");
+            string tableEndTag = "--TABLE_END_" + tableType.ToString("g");
 
-            if (!this.GetSQLTemplateFromFile(str1, str2, out sqlTableScript))
+            if (!this.GetSQLTemplateFromFile(tableStartTag, tableEndTag, out sqlTableScript))
             {
                 return false;
             }
 
             if(tableType == AceTableType.ACE_COMP_TABLE)
             {
-                string str3 = "";
-                string str4 = "";
+                string constraintList = "";
+                string columnList = "";
                 string sConst; // template for defult constraint for each columns
 
                 if (!this.GetSQLTemplateFromFile("--TEMPLATE_START_CONSTRAINT", "--TEMPLATE_END_CONSTRAINT", out sConst))
@@ -279,13 +276,13 @@ namespace Autodesk.MigrationAssistant.Model
                     }
                     
                     string columnName = EscapeIdentifier(col.ColumnName);
-                    str4 = str4 + string.Format("[{0}][nvarchar]({1}) NULL,", columnName, col.MaxLength > 1024 ? "max" : col.MaxLength.ToString()) + "\r\n";
+                    columnList = columnList + string.Format("[{0}][nvarchar]({1}) NULL,", columnName, col.MaxLength > 1024 ? "max" : col.MaxLength.ToString()) + "\r\n";
 
-                    str3 = str3 + sConst.Replace(DEFAUT_COL, columnName) + "\r\n";
+                    constraintList = constraintList + sConst.Replace(DEFAULT_COL, columnName) + "\r\n";
                 }
 
-                sqlTableScript = sqlTableScript.Replace(COLUMN_LIST, str4);
-                sqlTableScript = sqlTableScript.Replace(CONSTRAINT_LIST, str3);
+                sqlTableScript = sqlTableScript.Replace(COLUMN_LIST, columnList);
+                sqlTableScript = sqlTableScript.Replace(CONSTRAINT_LIST, constraintList);
             }
 
             if (string.IsNullOrEmpty(tableName))
