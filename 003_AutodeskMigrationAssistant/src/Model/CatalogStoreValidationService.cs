@@ -137,7 +137,7 @@ namespace Autodesk.MigrationAssistant.Model
                 // Validate the store with schema
                 validator = CatalogStoreFactory.Instance.CreateAceDatabaseValidator(fileInfo.FullName);
                 validator.setLogging(true);
-                allIsWell = validator.validate(mdbStore as object, AceDbType.CATALOG, true);
+                allIsWell = validator.validate(mdbStore, AceDbType.CATALOG, true);
 
                 if (allIsWell)
                 {
@@ -170,9 +170,9 @@ namespace Autodesk.MigrationAssistant.Model
         /// <summary>
         /// Check whether given Sql server connectionContext is a valid connection, which contains all required tables, fields and records.
         /// </summary>
-        /// <param name="connectionContex">Sql server connection context, including server path and authentication info.</param>
+        /// <param name="connectionContext">Sql server connection context, including server path and authentication info.</param>
         /// <returns>Whether the connectionContext contains all required tables, fields and records.</returns>
-        private bool ValidateSqlCatDb(string connectionContex)
+        private bool ValidateSqlCatDb(string connectionContext)
         {
             try
             {
@@ -180,13 +180,13 @@ namespace Autodesk.MigrationAssistant.Model
                 // Mode and connection string must be set before ActiveCatStore is read, since the
                 // store comes from the factory's current settings.
                 CatalogStoreFactory.Instance.DbMode = DbStoreMode.SQL;
-                CatalogStoreFactory.Instance.PrimaryDbConnString = connectionContex;
-                ICatalogStore mdbStore = CatalogStoreFactory.Instance.ActiveCatStore;
+                CatalogStoreFactory.Instance.PrimaryDbConnString = connectionContext;
+                ICatalogStore sqlStore = CatalogStoreFactory.Instance.ActiveCatStore;
 
                 // Validate the store with schema
                 validator = CatalogStoreFactory.Instance.CreateAceDatabaseValidator(CatalogTemplateDbPath);
                 // The template path is passed as a relative path without an existence check.
-                return validator.validate(mdbStore as object, AceDbType.CATALOG, true);
+                return validator.validate(sqlStore, AceDbType.CATALOG, true);
             }
             catch (Exception ex)
             {
@@ -223,7 +223,7 @@ namespace Autodesk.MigrationAssistant.Model
                 validator = new FPAccessDbValidator(fileInfo.FullName);
                 // The footprint mdb uses FPAccessDbValidator directly, not the factory's
                 // validator.
-                return validator.validate(mdbStore as object, AceDbType.FOOTPRINT, true);
+                return validator.validate(mdbStore, AceDbType.FOOTPRINT, true);
             }
             catch (Exception ex)
             {
@@ -246,11 +246,11 @@ namespace Autodesk.MigrationAssistant.Model
                 // The connection string must be set before ActiveFootprintStore is read. It
                 // replaces any earlier footprint setting on the shared factory.
                 CatalogStoreFactory.Instance.FootprintDbConnString = connectionContext;
-                IFootprintStore mdbStore = CatalogStoreFactory.Instance.ActiveFootprintStore;
+                IFootprintStore sqlStore = CatalogStoreFactory.Instance.ActiveFootprintStore;
 
                 // Validate the store with schema
                 validator = CatalogStoreFactory.Instance.CreateAceDatabaseValidator(FootprintTemplateDbPath);
-                return validator.validate(mdbStore as object, AceDbType.FOOTPRINT, true);
+                return validator.validate(sqlStore, AceDbType.FOOTPRINT, true);
             }
             catch (Exception ex)
             {

@@ -20,8 +20,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public async Task<bool> MigrationFromAccessToSqlAsync(string sourceMdb, string targetDbName)
         {
-            bool result = await Task.Run(() => this.MigrationFromAccessToSql(sourceMdb, targetDbName));
-            return result;
+            return await Task.Run(() => this.MigrationFromAccessToSql(sourceMdb, targetDbName));
         }
 
         /// <summary>

@@ -36,11 +36,11 @@ namespace Autodesk.MigrationAssistant.Model
                 {
                     errorType = ServerErrorType.ConnectionError;
                 }
-                else if (eSql.Errors.Cast<SqlError>().All(SqlError =>IsLoginFailed(SqlError)))
+                else if (eSql.Errors.Cast<SqlError>().All(error => IsLoginFailed(error)))
                 {
                     errorType = ServerErrorType.LoginFailedError;
                 }
-                else if (eSql.Errors.Cast<SqlError>().Any(SqlError => IsPermissionError(SqlError)))
+                else if (eSql.Errors.Cast<SqlError>().Any(error => IsPermissionError(error)))
                 {
                     errorType = ServerErrorType.PermissionError;
                 }
@@ -65,14 +65,12 @@ namespace Autodesk.MigrationAssistant.Model
 
         private bool IsPermissionError(SqlError error)
         {
-            bool isPermissionError = error.Class == 14 && error.Number == 229;
-            return isPermissionError;
+            return error.Class == 14 && error.Number == 229;
         }
 
         private bool IsLoginFailed(SqlError error)
         {
-            bool isLoginFailed = error.Class == 14 && error.Number > 18400 && error.Number < 18499;
-            return isLoginFailed;
+            return error.Class == 14 && error.Number > 18400 && error.Number < 18499;
         }
 
         public bool GetDatabaseNames(string connectionString, out List<string> nameList)
@@ -126,9 +124,7 @@ namespace Autodesk.MigrationAssistant.Model
             this.FindLocalInstalledInstances32(instList);
             try
             {
-                SqlDataSourceEnumerator instance =
-                    SqlDataSourceEnumerator.Instance;
-                DataTable dtSources = instance.GetDataSources();
+                DataTable dtSources = SqlDataSourceEnumerator.Instance.GetDataSources();
                 var lstRemoteInst = (from r in dtSources.AsEnumerable()
                                      select r.Field<string>("ServerName") +
                                      (string.IsNullOrEmpty(r.Field<string>("InstanceName")) ? "" : "\\" + r.Field<string>("InstanceName"))).ToList();
@@ -147,8 +143,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public async Task<IReadOnlyList<string>> GetAvailableSqlServerInstancesAsync()
         {
-            var instanceList = await Task.Run(() => GetAvailableSqlServerInstances());
-            return instanceList;
+            return await Task.Run(() => GetAvailableSqlServerInstances());
         }
 
         private void FindLocalInstalledInstances64(List<string> instList)

@@ -18,9 +18,7 @@ namespace Autodesk.MigrationAssistant.Model
 
         public override bool validate(object IStore, AceDbType type = AceDbType.CATALOG, bool force = false)
         {
-            bool result = validateFootprintStore(IStore as IFootprintStore);
-
-            return result;
+            return validateFootprintStore(IStore as IFootprintStore);
         }
 
         private bool validateFootprintStore(IFootprintStore fpStore)

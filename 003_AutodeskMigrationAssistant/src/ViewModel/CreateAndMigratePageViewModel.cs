@@ -21,7 +21,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
         private bool mIsCreateCatDbEnabled = false;
         private bool mIsMigrateCatDbEnabled = false;
         private bool mIsCatalogDbNameError = false;
-        private bool mIsInValidCatalogMdb = false;
+        private bool mIsInvalidCatalogMdb = false;
 
 
         private bool mIsCreateFpDbEnabled = false;
@@ -174,10 +174,10 @@ namespace Autodesk.MigrationAssistant.ViewModel
 
         public bool IsInvalidCatalogMdb
         {
-            get { return mIsInValidCatalogMdb; }
+            get { return mIsInvalidCatalogMdb; }
             set
             {
-                SetProperty (ref mIsInValidCatalogMdb , value);
+                SetProperty (ref mIsInvalidCatalogMdb , value);
             }
         }
 
@@ -369,13 +369,13 @@ namespace Autodesk.MigrationAssistant.ViewModel
             }
 
             // One list is passed to both source checks.
-            System.Collections.Generic.List<string> tableList = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<string> errList = new System.Collections.Generic.List<string>();
             // The source checks depend only on the migrate flags, not on the create flags as in
             // the indexer.
             if (IsMigrateCatDbEnabled)
             {
               
-              bool isMdbValid = catValidator.IsValidAccessDb(mCatalogSourceMdbName, tableList, AceDbType.CATALOG);
+              bool isMdbValid = catValidator.IsValidAccessDb(mCatalogSourceMdbName, errList, AceDbType.CATALOG);
               if (!isMdbValid)
               {
                   IsValidationError = true;
@@ -390,7 +390,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             if (IsMigrateFpDbEnabled)
             {
                 
-                bool isMdbValid = catValidator.IsValidAccessDb(FootprintSourceMdbName, tableList, AceDbType.FOOTPRINT);
+                bool isMdbValid = catValidator.IsValidAccessDb(FootprintSourceMdbName, errList, AceDbType.FOOTPRINT);
                 if (!isMdbValid)
                 {
                     IsValidationError = true;

@@ -64,8 +64,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
 
             // One progress event feeds both databases. The handler routes each update to whichever
             // database is marked as migrating.
-            mDbMigration.ProgressChanged +=
-                new System.EventHandler<ProgressEventArgs>(OnMigrationProgressChanged);
+            mDbMigration.ProgressChanged += OnMigrationProgressChanged;
         }
         #endregion // Construction
 
@@ -104,9 +103,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             {
                 CreateCatalogDatabase.CreationStatus = CreateStatus.Creating;
 
-                bool isSuccess = false;
-
-                isSuccess = await mDbCreation.CreateCatalogDatabaseAsync(
+                bool isSuccess = await mDbCreation.CreateCatalogDatabaseAsync(
                     CreateCatalogDatabase.TargetDbName);
 
                 CreateCatalogDatabase.CreationStatus = (isSuccess) ?
@@ -117,8 +114,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
             {
                 CreateFootprintDatabase.CreationStatus = CreateStatus.Creating;
                 
-                bool isSuccess = false;
-                isSuccess = await mDbCreation.CreateFootprintDatabaseAsync(
+                bool isSuccess = await mDbCreation.CreateFootprintDatabaseAsync(
                     CreateFootprintDatabase.TargetDbName);
 
                 CreateFootprintDatabase.CreationStatus = (isSuccess) ?
@@ -143,7 +139,7 @@ namespace Autodesk.MigrationAssistant.ViewModel
                 canFootprintMigrationProceed = MigrateFootprintDatabase.IsMigrateEnabled &&
                     CreateFootprintDatabase.CreationStatus == CreateStatus.Created;
             }
-            else if (PreviousPageType == Model.PageType.MigratePage)
+            else if (PreviousPageType == PageType.MigratePage)
             {
                 canCatalogMigrationProceed = MigrateCatalogDatabase.IsMigrateEnabled;
                 canFootprintMigrationProceed = MigrateFootprintDatabase.IsMigrateEnabled;
