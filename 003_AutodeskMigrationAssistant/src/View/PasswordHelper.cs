@@ -56,7 +56,7 @@ namespace Autodesk.MigrationAssistant.View
             passwordBox.PasswordChanged -= PasswordChanged;
 
             // Skipped when the change came from the box itself, so typing is not overwritten.
-            if (!(bool)GetIsUpdating(passwordBox))
+            if (!GetIsUpdating(passwordBox))
             {
                 passwordBox.Password = string.Empty;
                 // A null value leaves the box empty.
@@ -86,7 +86,7 @@ namespace Autodesk.MigrationAssistant.View
 
             if ((bool)e.NewValue)
             {
-                passwordBox.PasswordChanged += PasswordChanged;;
+                passwordBox.PasswordChanged += PasswordChanged;
             }
         }
 

@@ -29,7 +29,7 @@ namespace Autodesk.MigrationAssistant.View
             if (hwndSource != null)
             {
                // The helper is used only for its Owner setter, which sets the owner by handle.
-               var helper = new WindowInteropHelper(dlg) {Owner = hwndSource.Handle};
+               new WindowInteropHelper(dlg).Owner = hwndSource.Handle;
             }
             else
             {

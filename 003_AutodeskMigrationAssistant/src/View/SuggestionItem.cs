@@ -3,11 +3,11 @@ namespace Autodesk.MigrationAssistant.View
     class SuggestionItem
     {
         string mSuggestion;
-        bool misSuggetion4Mfg;
-        public SuggestionItem(string Suggestion , bool isSuggetion4Mfg)
+        bool mIsSuggestion4Mfg;
+        public SuggestionItem(string suggestion, bool isSuggestion4Mfg)
         {
-            mSuggestion = Suggestion;
-            misSuggetion4Mfg = isSuggetion4Mfg;
+            mSuggestion = suggestion;
+            mIsSuggestion4Mfg = isSuggestion4Mfg;
         }
 
         /// <summary>
